@@ -34,6 +34,7 @@ public class IASConnect : MonoBehaviour
     static bool has_added_when_available = false;
     public static WWW jsonWWW;
     static Texture2D fuddle;
+    public static string jsonURL = "http://ias.example/ad/15.json";
     
     void Start()
     {
@@ -72,7 +73,7 @@ public class IASConnect : MonoBehaviour
     	{
     		if(!initialised)
     		{
-		        jsonWWW = new WWW("http://ias.example/ad/15.json");
+		        jsonWWW = new WWW(jsonURL);
 				initialised = true;
 		        waitingForJSON = true;
 			}
