@@ -316,6 +316,9 @@ public static void LevelComplete()
 
     GoogleAnalytics.recordEvent("Level Passed: " + currentLevelID);
 
+    if(currentLevelID == PlayerPrefs.GetInt("levelMax") && currentLevelID < 20)
+        PlayerPrefs.SetInt("levelMax", currentLevelID + 1);
+
     self.moreGamesButton.gameObject.SetActive (false);
 
     showMiddleAdmob();
