@@ -227,7 +227,7 @@ public class GameTests
     {
         Play(1);
         int ads = AdHandler.largeAdsShown;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 6; i++)
             Do("click restartIngame");
         Assert.Equal(ads + 1, AdHandler.largeAdsShown);
     }
@@ -291,7 +291,8 @@ public class GameTests
     public void IAS_ads_show_bottom_left_on_the_intro_and_centred_in_a_level_with_their_links()
     {
         Intro();
-        WaitFor(() => Shown("adTexture"));
+        WaitFor(() => IASConnect.downloadedAdverts.Count == 2);
+        Assert.True(Shown("adTexture"));
         GUITexture ad = Persistent.self.adTexture;
         Assert.Equal(64, ad.texture.width);
         Assert.Equal(new Vector3(.2f, .5f, 0), ad.transform.position);
@@ -307,7 +308,7 @@ public class GameTests
     [Fact]
     public void IAS_slots_match_their_group_only_and_the_list_is_fetched_again_after_30_minutes()
     {
-        WaitFor(() => IASConnect.has_downloaded_adverts);
+        WaitFor(() => IASConnect.downloadedAdverts.Count == 2);
         Assert.Contains(IASConnect.getRandomSlot("1"), new[] { "1", "1a" });
         Assert.Contains(IASConnect.getRandomSlot("3"), new[] { "3", "3a" });
         Assert.Equal("", IASConnect.getRandomSlot("2"));
@@ -315,7 +316,8 @@ public class GameTests
         Time.time += 30 * 60 + 1;
         Assert.Null(IASConnect.advertFromID("1a"));
         Assert.NotSame(list, IASConnect.jsonWWW);
-        WaitFor(() => IASConnect.advertFromID("1a") != null);
+        WaitFor(() => IASConnect.downloadedAdverts.Count == 2);
+        Assert.NotNull(IASConnect.advertFromID("1a"));
     }
 
     [Fact]
