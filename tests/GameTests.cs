@@ -220,6 +220,7 @@ public class GameTests
         Play(20);
         Do("move -20", "click next");
         Assert.True(Shown("LevelSelect"));
+        Assert.False(Menu_LevelSelect.loading);
     }
 
     [Fact]
