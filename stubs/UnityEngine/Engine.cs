@@ -203,9 +203,10 @@ public static class Host
     {
         foreach (string message in new[] { "Start", "FixedUpdate", "Update", "LateUpdate" })
         {
+            bool start = message == "Start";
             foreach (Component c in scene.ToList().SelectMany(o => o.components.ToList()))
             {
-                if (!c.awoken || !c.gameObject.inScene || !c.gameObject.activeInHierarchy || c.started != (message != "Start"))
+                if (!c.awoken || c.started == start || !c.gameObject.inScene || !c.gameObject.activeInHierarchy)
                     continue;
                 c.started = true;
                 c.Call(message);
