@@ -199,8 +199,8 @@ public class MenuButton : MonoBehaviour
             }
             if (menuButton || exitIngame)
             {
-                Menu_LevelSelect.show();
                 GoogleAnalytics.recordEvent("Level Exited: " + Menu_LevelSelect.currentLevelID);
+                Menu_LevelSelect.show();
             }
             if (nextButton)
             {

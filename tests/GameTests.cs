@@ -210,6 +210,7 @@ public class GameTests
         Assert.True(Menu_LevelSelect.playing);
         Do("move 50", "click menu");
         Assert.True(Shown("LevelSelect"));
+        Assert.Equal("Level Exited: 1", GoogleAnalytics.events[^1]);
         Play(1);
         Do("move -20");
         int ads = AdHandler.largeAdsShown;
