@@ -35,7 +35,7 @@ public static class Example
         Host.scenes[0] = () => Make("Loading").AddComponent<LoadingScript>();
         Host.scenes[1] = BuildMenus;
         Application.LoadLevel(0);
-        Run("frames 25");
+        Frames(25);
     }
 
     public static void Run(string inLine)
@@ -74,11 +74,7 @@ public static class Example
                 }
                 break;
             case "frames":
-                for (int i = 0; i < int.Parse(arg) && !Host.quit; i++)
-                {
-                    Thread.Sleep(frameMillis);
-                    Host.Frame();
-                }
+                Frames(int.Parse(arg));
                 return;
             case "screen":
                 Console.WriteLine("active: " + string.Join(", ", Host.scene.Where(o => o.activeInHierarchy).Select(o => o.name)));
@@ -89,7 +85,16 @@ public static class Example
                 Console.WriteLine("commands: click NAME, touch NAME, key NAME, move X, frames N, screen");
                 return;
         }
-        Run("frames 25");
+        Frames(25);
+    }
+
+    static void Frames(int inCount)
+    {
+        for (int i = 0; i < inCount && !Host.quit; i++)
+        {
+            Thread.Sleep(frameMillis);
+            Host.Frame();
+        }
     }
 
     // Where the object is on the screen: a GUI element's middle, or under the camera.
