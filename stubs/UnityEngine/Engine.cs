@@ -162,11 +162,15 @@ public static class Host
     // Takes an object out of the scene as a prefab, registered for Resources.Load under inPath.
     public static GameObject Prefab(GameObject inObject, string inPath = null)
     {
-        scene.Remove(inObject);
-        inObject.inScene = false;
+        Object.Destroy(inObject);
         if (inPath != null)
             prefabs[inPath] = inObject;
         return inObject;
+    }
+
+    internal static IEnumerable<Collider> Colliders()
+    {
+        return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>());
     }
 
     internal static void Load(int inIndex)
@@ -212,7 +216,7 @@ public static class Host
                 c.Call(message);
             }
         }
-        List<Collider> colliders = scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+        List<Collider> colliders = Colliders().ToList();
         HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
         foreach (Collider a in colliders.Where(c => !c.isTrigger))
         {

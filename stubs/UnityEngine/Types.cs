@@ -73,7 +73,7 @@ public static class Physics
     public static bool Raycast(Ray inRay, out RaycastHit hit)
     {
         hit = new RaycastHit();
-        foreach (Collider c in Host.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()))
+        foreach (Collider c in Host.Colliders())
         {
             Vector3 d = c.transform.position - inRay.origin;
             Vector3 s = c.transform.localScale * .5f;
