@@ -175,14 +175,8 @@ public static class Host
 
     internal static void Load(int inIndex)
     {
-        foreach (GameObject go in scene.ToList())
-        {
-            GameObject root = go;
-            while (root.transform.parent != null)
-                root = root.transform.parent.gameObject;
-            if (!kept.Contains(root))
-                Object.Destroy(go);
-        }
+        foreach (GameObject go in scene.Where(o => o.transform.parent == null && !kept.Contains(o)).ToList())
+            Object.Destroy(go);
         building = true;
         scenes[inIndex]();
         building = false;
