@@ -154,7 +154,7 @@ public class IASConnect : MonoBehaviour
             }
         }
         
-        if(initialised && waitingForJSON)
+        if(!initialised)
         {
         	reset();
         }

@@ -318,6 +318,9 @@ public class GameTests
         Time.time += 30 * 60 + 1;
         Assert.Null(IASConnect.advertFromID("1a"));
         Assert.NotSame(list, IASConnect.jsonWWW);
+        list = IASConnect.jsonWWW;
+        IASConnect.getRandomSlot("1");
+        Assert.Same(list, IASConnect.jsonWWW);
         WaitFor(() => IASConnect.downloadedAdverts.Count == 2);
         Assert.NotNull(IASConnect.advertFromID("1a"));
     }
