@@ -33,7 +33,7 @@ public class IASConnect : MonoBehaviour
     public static bool do_display_when_available_bottom_left = false;
     static bool has_added_when_available = false;
     public static WWW jsonWWW;
-    static Texture2D fuddle;
+    static Texture2D advertTexture;
     public static string jsonURL = "http://ias.example/ad/15.json";
     
     void Start()
@@ -180,16 +180,16 @@ public class IASConnect : MonoBehaviour
                     {
                         Persistent.self.adTexture.texture = null;
                     }
-                    if(fuddle != null)
+                    if(advertTexture != null)
                     {
-                        Texture2D.DestroyImmediate(fuddle);
+                        Texture2D.DestroyImmediate(advertTexture);
                     }
                 
-                    fuddle = new Texture2D(40,40,TextureFormat.RGB24,false);
+                    advertTexture = new Texture2D(40,40,TextureFormat.RGB24,false);
                 
-                    slotAdvert.myLoader.LoadImageIntoTexture(fuddle);
+                    slotAdvert.myLoader.LoadImageIntoTexture(advertTexture);
                 
-                    Persistent.self.adTexture.texture = fuddle;
+                    Persistent.self.adTexture.texture = advertTexture;
                 
                     GUITexture at = Persistent.self.adTexture;
                 
