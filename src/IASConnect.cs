@@ -116,7 +116,6 @@ public class IASConnect : MonoBehaviour
     static void parseJSON(string inString)
     {
         quickDebug("IASConnect - parsing data " + inString);
-        LitJson.JsonData jd = LitJson.JsonMapper.ToObject(inString);
 
         AdList jsonAdList = LitJson.JsonMapper.ToObject<AdList>(inString);
 
