@@ -96,9 +96,9 @@ void Update()
             {
                 if (hit.collider.gameObject.GetComponent<MeshRenderer>().enabled == false)
                 {
-                    int bar = int.Parse(hit.collider.gameObject.name);
+                    int id = int.Parse(hit.collider.gameObject.name);
 
-                    LoadLevel(bar);
+                    LoadLevel(id);
                 }
 
                 if (hit.collider.gameObject.name == "undo")
