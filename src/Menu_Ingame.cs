@@ -136,7 +136,7 @@ public static void showRestartScreen()
 
 
 
-    switch((int)medal)
+    switch(medal)
     {
         case 0:
         default:
