@@ -228,17 +228,17 @@ public class MenuButton : MonoBehaviour
                 if(fastButton)
                 {
                     Persistent.setGraphicsFast();
-                    Menu_Intro.gogo();
+                    Menu_Intro.showLevelSelect();
                 }
                 if(fancyButton)
                 {
                     Persistent.setGraphicsFancy();
-                    Menu_Intro.gogo();
+                    Menu_Intro.showLevelSelect();
                 }
                 if(bikiniButton)
                 {
                     Persistent.setGraphicsBikini();
-                    Menu_Intro.gogo();
+                    Menu_Intro.showLevelSelect();
                 }
 
             }

@@ -56,13 +56,13 @@ void Update()
     frameCount++;
 }
 
-public static void gogo()
+public static void showLevelSelect()
 {
 	if(self != null)
-		self.gogogo();
+		self.openLevelSelect();
 }
 
-void gogogo()
+void openLevelSelect()
 {
 	levelSelect.SetActive(true);
 	Menu_LevelSelect.show();

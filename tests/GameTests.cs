@@ -52,14 +52,14 @@ public class GameTests
 
     static void Intro()
     {
-        Menu_Intro.gogo();
+        Menu_Intro.showLevelSelect();
         Do("frames 1", "click undo");
     }
 
     static void Play(int inLevel)
     {
         PlayerPrefs.SetInt("levelMax", 20);
-        Menu_Intro.gogo();
+        Menu_Intro.showLevelSelect();
         Do("frames 1", "click " + inLevel);
     }
 
@@ -76,7 +76,7 @@ public class GameTests
     [Fact]
     public void Intro_asks_for_the_banner_and_quits_on_Escape_pressed_then_released()
     {
-        Menu_Intro.gogo();
+        Menu_Intro.showLevelSelect();
         Do("frames 1");
         int banners = AdHandler.bannersShown;
         Do("click undo");
